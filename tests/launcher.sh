@@ -17,7 +17,7 @@ passed=0 failed=0
 # and keeps in $out what the launcher and PS Diagram printed, then the exit code
 run() {
     local dir=$1 dialog=$2 answer=; shift 2
-    [ -z "$dialog" ] || { timeout 30 xdotool search --sync --name "^$dialog\$" windowfocus --sync key Return >/dev/null 2>&1 & answer=$!; }
+    [ -z "$dialog" ] || { timeout 30 xdotool search --sync --onlyvisible --name "^$dialog\$" windowfocus --sync key Return >/dev/null 2>&1 & answer=$!; }
     out=$(cd "$dir" && timeout 60 mono "$@" 2>&1; echo "exit $?")
     [ -z "$answer" ] || wait $answer
 }
