@@ -40,8 +40,8 @@ chmod -x "$tmp/noexec/jre/bin/javaw.exe"
 
 run "$tmp/bundled" "" "$exe" "my diagram.psd" -v
 check "bundled JRE, jar in the current folder" "$started" "exit 0"
-run "$tmp/empty" "" "$tmp/beside/PSDiagramLauncher.exe" "my diagram.psd" -v
-check "bundled JRE, jar beside the launcher" "$started" "exit 0"
+run "$tmp/noexec" "" "$tmp/beside/PSDiagramLauncher.exe" "my diagram.psd" -v
+check "bundled JRE, jar beside the launcher before the current folder's" "$started" "exit 0"
 JAVA_HOME=$PWD/stubs/jre run "$tmp/nojre" "" "$exe" "my diagram.psd" -v
 check "JAVA_HOME's javaw.exe" "$started" "exit 0"
 run "$tmp/nojre" "Chyba: jre nebyl nenalezen" "$exe" "my diagram.psd" -v

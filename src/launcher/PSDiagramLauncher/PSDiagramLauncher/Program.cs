@@ -30,8 +30,8 @@ namespace PS_Diagram_Launcher
                 }
                 arg += "\"" + args[i] + "\"";
             }
-            string directoryToCheck1 = Environment.CurrentDirectory;
-            string directoryToCheck2 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            string directoryToCheck1 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            string directoryToCheck2 = Environment.CurrentDirectory;
 
             if(File.Exists(Path.Combine(directoryToCheck1, PSDIAGRAM_FILE)))
             {
